@@ -29,7 +29,7 @@ public class ContinueDialog : MonoBehaviour {
   }
   public void OnContinue()
   {
-    GameManager.instance.Continue(isTapjoy:false);
+    GameManager.instance.Continue(playAd:false);
     gameObject.SetActive(false);
   }
 }

@@ -87,7 +87,7 @@ public class Player : MonoBehaviour
 	}
 
 	public int level { get; private set; }
-        public UniRx.IObservable<int> ExtraActionCountStream{ get{ return extraActionCount.AsObservable();} }
+        public IObservable<int> ExtraActionCountStream{ get{ return extraActionCount.AsObservable();} }
 
         private bool nowExtraAction;
         private bool checkedGroundInFrame;

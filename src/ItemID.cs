@@ -1,0 +1,9 @@
+public enum ItemID
+{
+    Radio,
+    Television,
+    Computer,
+    MonaLisa,
+    Safe,
+    Coin,
+}

@@ -1,0 +1,12 @@
+public enum SkillType
+{
+    ItemScoreBoost,
+    EnemyScoreBoost,
+    VerticalSword,
+    Throw,
+    ButtonJump,
+    Armor,
+    SpawnInvincible,
+    SpeedUp,
+    SlowFall,
+}

@@ -33,7 +33,7 @@ static class Prefabs
         // The sword's hit zone beside the player while it slashes.
         Prefab("Gimmick/SwordHit", () => Shot("SwordHit", 0, "Player_Attack", false, true));
         // The help item where the stage's helpItemPos is.
-        Prefab("Gimmick/PatrolCar", () => Shot("PatrolCar", 0, "Default", false, false));
+        Prefab("Gimmick/PatrolCar", () => Shot("PatrolCar", 0, "Default", false, false).Add<PatrolCar>().gameObject);
         // The plain door a power door turns into (`event PATH ChangeToNormalDoor`).
         Prefab("Gimmick/Door", () => Things.Door(null, 0, 0, Door.Type.Normal));
         Prefab("Enemy/FygarFire", () => Shot("FygarFire", 4, "Enemy_Attack", true, false));

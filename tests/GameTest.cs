@@ -71,4 +71,12 @@ public abstract class GameTest : IDisposable
         Run("click Canvas/FirstTutorial/CloseButton", "click Canvas/NormalButton", "wait 4",
             "click Common/Canvas/GameStartTutorial/NextButton", "click Common/Canvas/GameStartTutorial/GameStart");
     }
+
+    // A new start on the same save folder; GameContext is kept as it is.
+    protected void Restart()
+    {
+        EngineHost.Reset(dir);
+        SaveData.Load();
+        Commands.Start(dir);
+    }
 }

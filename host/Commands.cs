@@ -1,7 +1,7 @@
 // The typed commands. Frames are 1/Application.targetFrameRate seconds long (60 while it is unset); every
 // command that acts on the game runs one frame after it. A PATH is as GameObject.Find takes it ("/Root/Child",
-// "Parent/Child" or a name found anywhere, active objects only); `show` and `click` also find an inactive object
-// below an active ancestor the path names. What the game and the commands print goes to EngineHost.Log.
+// "Parent/Child" or a name found anywhere, active objects only); `show`, `click` and `event` also find an inactive
+// object below an active ancestor the path names. What the game and the commands print goes to EngineHost.Log.
 //   wait S          run S seconds
 //   click PATH      tap the Button (its onClick) if it is active and interactable, or flip the Toggle
 //   key NAME S      hold the KeyCode NAME for S seconds (Escape is the phone's back key)
@@ -157,7 +157,7 @@ public static class Commands
 
     static void Event(string path, string method)
     {
-        var g = Named(path);
+        var g = Named(path, true);
         if (g == null) return;
         g.SendMessage(method);
         Frame();

@@ -7,8 +7,6 @@ using static Build;
 
 static class Prefabs
 {
-    const EnemyProperty AllKinds = EnemyProperty.Miewkies | EnemyProperty.Nyamco | EnemyProperty.Fire;
-
     public static void Register()
     {
         Player(0, "Mappy", () => new[] { new PlayerSkill { type = SkillType.ItemScoreBoost, itemIdParam = new[] { ItemID.Radio, ItemID.Television }, scoreRate = 1.25f, addPerLevel = 0.02f } });
@@ -16,7 +14,7 @@ static class Prefabs
         Player(2, "Swordsman", () => new[] { new PlayerSkill { type = SkillType.VerticalSword, countParam = 3, jumpPower = 350, addPerLevel = 0.1f } });
         Player(3, "Thrower", () => new[] { new PlayerSkill { type = SkillType.Throw, countParam = 5, waitParam = 0.2f, addPerLevel = 0.1f, prefabParam = Shot("Hammer", 8, "Player_Attack", false, true) } });
         Player(4, "Guard", () => new[] {
-            new PlayerSkill { type = SkillType.Armor, countParam = 1, enemyPropParam = AllKinds, addPerLevel = 0.05f },
+            new PlayerSkill { type = SkillType.Armor, countParam = 1, enemyPropParam = EnemyProperty.All, addPerLevel = 0.05f },
             new PlayerSkill { type = SkillType.SpawnInvincible, countParam = 3, addPerLevel = 0.05f } });
         Player(5, "Hunter", () => new[] {
             new PlayerSkill { type = SkillType.EnemyScoreBoost, enemyPropParam = EnemyProperty.Miewkies, scoreRate = 1.5f, addPerLevel = 0.02f },

@@ -336,14 +336,14 @@ public class Player : MonoBehaviour
                 if(skillSet == null) return false;
                 foreach (var s in skillSet.skills) {
 			if(s.type != SkillType.Armor) continue;
-			if((s.enemyPropParam & prop) == prop) return true;
+			if((prop & s.enemyPropParam) == s.enemyPropParam) return true;
                 }
 		return false;
 	}
 	// ダメージを受けた
 	public void Damage(Enemy enemy=null) {
-		// Armor is used only if some armor skill covers every property flag of the enemy and
-		// charges are left; each block costs one charge and gives ArmorDamageInvincibleSec of
+		// Armor is used only if the enemy has every flag of some armor skill's target (All covers
+		// every enemy, Fire only fire enemies) and charges are left; each block costs one charge and gives ArmorDamageInvincibleSec of
 		// invincibility.
 		if(enemy && HasArmorAgainst(enemy.prop) && armorRest > 0){
 			armorRest -= 1;

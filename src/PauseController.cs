@@ -150,10 +150,10 @@ public class PauseController : MonoBehaviour
 		var sharedPauseDeltaTimeObservable = pauseDeltaTimeObservable
 			.Do (x => time -= x)
 			.Select (x=>Mathf.FloorToInt(time))
-			.DistinctUntilChanged();
+			.DistinctUntilChanged()
+			.Publish().RefCount();
 
-		// The filter for 0 subscribes to its own copy of the chain with its own time value, so
-		// both copies tick together.
+		// Both subscriptions below share one run of the chain, so time falls once per frame.
 		unPauseStream = sharedPauseDeltaTimeObservable
 			.TakeUntil(sharedPauseDeltaTimeObservable.Where(x=>x==0))
 			.Subscribe (x => {

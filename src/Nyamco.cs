@@ -68,7 +68,7 @@ public class Nyamco : MonoBehaviour {
 	}
 	
 	void Toward() {
-		if(patternChange || (transform.position - enemy.target.position).magnitude < distance) {
+		if(patternChange || (transform.position - enemy.target.position).magnitude > distance) {
 			enemy.TowardTarget();
 		}
 		else {

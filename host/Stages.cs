@@ -21,7 +21,7 @@ static class Stages
             "Door -3 0", "SuperPowerDoor 3 0", "BalloonBarrel -6 1", "Barrel 9 2", "BeltConveyor 7 1",
             "Bumper 10 0", "Trampoline 0 0" }),
         (3, false, new[] { "Item -6 0", "Item 6 0", "Item -6 1", "Item 6 2", "Mewkies 8 0", "FireMewkies -6 1",
-            "FlyingMewkies 5 1", "Nyamco 8 2", "Door 3 0", "Trampoline 0 0" }),
+            "FlyingMewkies 5 0", "Nyamco 8 2", "Door 3 0", "Trampoline 0 0" }),
         (4, false, new[] { "Item -6 0", "Item 6 0", "Item 4 1", "Item -6 2", "Mewkies 9 1", "Ancestors 8 0", "Willowisp -6 1",
             "Icicle 7 0", "PowerDoor 3 0", "SafeTrampoline 0 0" }),
         (5, true, new[] { "BossAncestors 7 0", "PowerDoor 3 0", "Bell -4 1", "Trampoline 0 0" }),

@@ -48,9 +48,10 @@ public class EnemyTest : StageTest
     }
 
     [Fact]
-    public void TheIcicleFallsOnThePlayerBelowAndBreaksAndTheWillowispCircles()
+    public void AncestorsFaceThePlayerTheIcicleFallsOnThePlayerBelowAndBreaksTheWillowispCircles()
     {
         Play(4);
+        Assert.Equal(-1, Facing("Ancestors"), 3);
         var wisp = Find("Willowisp").transform.position;
         Run("wait 1");
         Assert.NotEqual(wisp, Find("Willowisp").transform.position);
@@ -81,12 +82,13 @@ public class EnemyTest : StageTest
     }
 
     [Fact]
-    public void GhostsTurnBackAtADoorAndHitInTheAirToo()
+    public void GhostsHeadForAFarPlayerTurnBackAtADoorAndHitInTheAirToo()
     {
         Play(2);
         var face = Facing("GhostRed");
         Run("touch GhostRed Door/Front");
         Assert.Equal(-face, Facing("GhostRed"), 3);
         Assert.Equal(Layers.EnemyForce, Find("GhostBlue").layer);
+        Assert.Equal(-1, Facing("GhostBlue"), 3);
     }
 }

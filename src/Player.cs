@@ -343,8 +343,8 @@ public class Player : MonoBehaviour
 	// ダメージを受けた
 	public void Damage(Enemy enemy=null) {
 		// Armor is used only if the enemy has every flag of some armor skill's target (All covers
-		// every enemy, Fire only fire enemies) and charges are left; each block costs one charge and gives ArmorDamageInvincibleSec of
-		// invincibility.
+		// every enemy, Fire only fire enemies) and charges are left; each block costs one charge
+		// and gives ArmorDamageInvincibleSec of invincibility.
 		if(enemy && HasArmorAgainst(enemy.prop) && armorRest > 0){
 			armorRest -= 1;
 			StartInvincibleTime(ArmorDamageInvincibleSec);

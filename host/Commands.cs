@@ -6,7 +6,8 @@
 //   click PATH      tap the Button (its onClick) if it is active and interactable, or flip the Toggle
 //   key NAME S      hold the KeyCode NAME for S seconds (Escape is the phone's back key)
 //   tap X Y [S]     press the mouse at screen point X Y for one frame (or S seconds), release it (a Button there is clicked)
-//   touch PATH PATH a contact between two objects (EngineHost.Contact Enter)
+//   touch PATH PATH [S]  a contact between two objects (EngineHost.Contact Enter); held S seconds: Stay every
+//                   frame, then Exit
 //   event PATH M    the animation event M (SendMessage)
 //   focus on|off    the app gains or loses focus
 //   answer yes|no   the choice the next native dialog answers with
@@ -58,7 +59,7 @@ public static class Commands
                 case "click": Click(Rest(a, 1)); break;
                 case "key": Hold(a[1], a.Length > 2 ? F(a[2]) : 0); break;
                 case "tap": Tap(new Vector3(F(a[1]), F(a[2]), 0), a.Length > 3 ? F(a[3]) : 0); break;
-                case "touch": Touch(a[1], a[2]); break;
+                case "touch": Touch(a[1], a[2], a.Length > 3 ? F(a[3]) : 0); break;
                 case "event": Event(string.Join(" ", a, 1, a.Length - 2), a[a.Length - 1]); break;
                 case "focus": EngineHost.SetFocus(a[1] == "on"); Frame(); break;
                 case "answer": DialogManager.nextAnswer = a[1] == "yes"; break;
@@ -147,11 +148,16 @@ public static class Commands
         EngineHost.SetKey(key, false);
     }
 
-    static void Touch(string a, string b)
+    static void Touch(string a, string b, float seconds)
     {
         GameObject ga = Named(a), gb = Named(b);
         if (ga == null || gb == null) return;
         EngineHost.Contact(ga, gb, ContactPhase.Enter);
+        Frame();
+        if (seconds <= 0) return;
+        float end = Time.realtimeSinceStartup + seconds - 0.0001f;
+        for (; Time.realtimeSinceStartup < end; Frame()) EngineHost.Contact(ga, gb, ContactPhase.Stay);
+        EngineHost.Contact(ga, gb, ContactPhase.Exit);
         Frame();
     }
 

@@ -36,8 +36,8 @@ namespace UnityEngine
         // Awake+OnEnable run for every active object.
         public static void RegisterScene(string name, Action build) { Engine.scenes[name] = build; }
 
-        // A prefab: built once on first Resources.Load(path); objects created inside are assets (no life
-        // cycle, in no scene, not found by Find). Instantiate makes live copies.
+        // A prefab: built on first Resources.Load(path), and again after a single scene load; objects created
+        // inside are assets (no life cycle, in no scene, not found by Find). Instantiate makes live copies.
         public static void RegisterPrefab(string path, Func<GameObject> build) { Engine.prefabs[path] = build; }
 
         // One frame: real time += s; Time.deltaTime = s * timeScale. Order: scene loads asked for outside a
@@ -259,6 +259,9 @@ namespace UnityEngine
                 if (!additive)
                 {
                     foreach (var go in roots.ToArray()) if (!go.dontDestroyOnLoad) DestroyNow(go);
+                    // Unity unloads the assets nothing uses any more on a single load, so a prefab (with what it
+                    // holds, e.g. a character's skill set) is read afresh by the next Resources.Load.
+                    foreach (var path in prefabs.Keys) assets.Remove(path);
                     Application.loadedLevelName = name;
                 }
                 buildingScene = true;

@@ -85,7 +85,8 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         // A host-registered prefab; else the data asset Resources/<path>.json beside the program; else, for Sprite
-        // and AudioClip, a blank placeholder named after the path. Each asset is made once (until EngineHost.Reset).
+        // and AudioClip, a blank placeholder named after the path. Each asset is made once (until EngineHost.Reset;
+        // a prefab until a single scene load).
         public static Object Load(string path, Type type)
         {
             if (!Engine.assets.TryGetValue(path, out var asset))

@@ -67,6 +67,8 @@ public static class Commands
                 case "load":
                     // A stage scene is played alone through DummyCommon, whose stage id counts only in a debug build.
                     if (a[1].StartsWith("Stage")) GlobalSetting.isDebug = true;
+                    // As the game does before each scene it changes to: pools of the scene left are emptied.
+                    ObjectPool.DeleteAll();
                     Application.LoadLevel(a[1]);
                     Frame();
                     break;

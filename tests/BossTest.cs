@@ -10,6 +10,7 @@ public class BossTest : GameTest
         return GameObject.FindGameObjectsWithTag("Enemy").Where(g => g.name == name).ToArray();
     }
 
+    // Hell only sends a boss back to a respawn point, blinking; each door wave takes one life of three.
     [Fact]
     public void DoorWavesTakeTheBossLifeOnItsBarAndItsDefeatOpensTheChestOfCoins()
     {
@@ -18,6 +19,9 @@ public class BossTest : GameTest
         Assert.True(bar.gameObject.activeInHierarchy);
         Assert.Equal(1, bar.fillAmount);
         Assert.False(Active("TreasureChest"));
+        Run("touch BossAncestors Hell");
+        Assert.Equal(10, System.Math.Abs(Find("BossAncestors").transform.position.x), 1);
+        Assert.Equal(Layers.EnemySafety, Find("BossAncestors").layer);
         Run("touch Player0(Clone) PowerDoor/Back", "touch DoorWave(Clone) BossAncestors", "wait 1.2");
         Assert.Equal(2f / 3, bar.fillAmount, 3);
         Run("touch DoorWave(Clone) BossAncestors", "wait 1.2", "touch DoorWave(Clone) BossAncestors");

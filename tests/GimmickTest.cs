@@ -79,9 +79,11 @@ public class GimmickTest : GameTest
     [Fact]
     public void EnemiesOpenOnlyAPlainDoorAndOnlyWhenTheyWill()
     {
-        Run("load Stage2", "wait 3", "touch GhostRed Door/Front", "touch Mewkies SuperPowerDoor/Back");
-        Assert.Equal(1, Facing("GhostRed"));
-        Assert.Equal(1, Facing("Mewkies"), 3);
+        Run("load Stage2", "wait 3");
+        float ghost = Facing("GhostRed"), mewkies = Facing("Mewkies");
+        Run("touch GhostRed Door/Front", "touch Mewkies SuperPowerDoor/Back");
+        Assert.Equal(-ghost, Facing("GhostRed"), 3);
+        Assert.Equal(-mewkies, Facing("Mewkies"), 3);
         Assert.False(Find("Door").GetComponent<Animator>().GetBool("isOpen"));
         Assert.Equal(0, Waves());
         Run("load Stage3", "wait 3", "touch Nyamco Door/Back");
@@ -105,15 +107,17 @@ public class GimmickTest : GameTest
         Assert.Null(Find("Bell"));
     }
 
-    // A trampoline gives way at the fifth bounce; one that takes no damage never does.
+    // A trampoline gives way at the fifth bounce unless the player has landed on a floor since (crossing the gap
+    // in the floor); one that takes no damage never does.
     [Theory]
-    [InlineData(2, false)]
-    [InlineData(4, true)]
-    public void ATrampolineBearsFourBouncesUnlessItTakesNoDamage(int stage, bool safe)
+    [InlineData(2, false, false)]
+    [InlineData(2, true, true)]
+    [InlineData(4, false, true)]
+    public void ATrampolineBearsFourBouncesBetweenLandings(int stage, bool land, bool bears)
     {
         Run("load Stage" + stage, "wait 3");
-        for (int i = 0; i < 5; i++) Run("touch Player0(Clone) Trampoline");
-        Assert.Equal(safe, Active("Trampoline"));
+        for (int i = 0; i < 5; i++) Run(i == 4 && land ? "key RightArrow 4" : "wait 0.1", "touch Player0(Clone) Trampoline");
+        Assert.Equal(bears, Active("Trampoline"));
     }
 
     [Fact]

@@ -158,7 +158,8 @@ public static class Commands
         Frame();
         if (seconds <= 0) return;
         float end = Time.realtimeSinceStartup + seconds - 0.0001f;
-        for (; Time.realtimeSinceStartup < end; Frame()) EngineHost.Contact(ga, gb, ContactPhase.Stay);
+        for (; Time.realtimeSinceStartup < end && ga && gb; Frame()) EngineHost.Contact(ga, gb, ContactPhase.Stay);
+        if (!ga || !gb) return;
         EngineHost.Contact(ga, gb, ContactPhase.Exit);
         Frame();
     }

@@ -100,6 +100,7 @@ public class RoundManager : MonoBehaviour {
                                 .Subscribe(_ => {
                                     GameContext.hasErrorMessage = true;
                                     GameContext.errorMessage = "ステージ" + loadingStageId + "を読み込むことができませんでした。";
+                                    ObjectPool.DeleteAll();
                                     Application.LoadLevel("MainMenu");
                                 })
                                 .AddTo(this);

@@ -84,5 +84,10 @@ public class RoundTest : GameTest
         Assert.Equal("ステージ9を読み込むことができませんでした。", Text("Canvas/ErrorMessage/Panel/Text"));
         Run("tap 540 960", "wait 0.1");
         Assert.False(Active("Canvas/ErrorMessage"));
+
+        // The next game makes its object pools anew.
+        DebugContext.stageId = 1;
+        Run("click Canvas/NormalButton", "wait 4");
+        Assert.DoesNotContain(log, l => l.Contains("重複オブジェクトプール生成"));
     }
 }

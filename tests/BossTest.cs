@@ -7,7 +7,7 @@ public class BossTest : GameTest
 {
     static GameObject[] Named(string name)
     {
-        return GameObject.FindGameObjectsWithTag("Enemy").Where(g => g.name == name).ToArray();
+        return All("Enemy", name);
     }
 
     // Hell only sends a boss back to a respawn point, blinking; each door wave takes one life of three.

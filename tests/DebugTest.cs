@@ -7,7 +7,7 @@ public class DebugTest : GameTest
 {
     static GameObject[] Commons()
     {
-        return GameObject.FindGameObjectsWithTag("Untagged").Where(g => g.name == "Common").ToArray();
+        return All("Untagged", "Common");
     }
 
     [Fact]

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -57,6 +58,18 @@ public abstract class GameTest : IDisposable
     protected static string Text(string path)
     {
         return Find(path).GetComponent<Text>().text;
+    }
+
+    // The active objects of a tag that have a name.
+    protected static GameObject[] All(string tag, string name)
+    {
+        return GameObject.FindGameObjectsWithTag(tag).Where(g => g.name == name).ToArray();
+    }
+
+    // Which way it faces: 1 right, -1 left.
+    protected static float Facing(string path)
+    {
+        return (Find(path).transform.rotation * Vector3.right).x;
     }
 
     protected static bool Active(string path)

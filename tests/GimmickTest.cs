@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -6,12 +5,7 @@ public class GimmickTest : GameTest
 {
     static int Waves()
     {
-        return GameObject.FindGameObjectsWithTag("Untagged").Count(g => g.name == "DoorWave(Clone)");
-    }
-
-    static float Facing(string path)
-    {
-        return (Find(path).transform.rotation * Vector3.right).x;
+        return All("Untagged", "DoorWave(Clone)").Length;
     }
 
     [Fact]

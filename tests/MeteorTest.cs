@@ -8,7 +8,7 @@ public class MeteorTest : GameTest
 {
     static GameObject[] Meteors()
     {
-        return GameObject.FindGameObjectsWithTag("Enemy").Where(g => g.name == "MeteorAncestors(Clone)").ToArray();
+        return All("Enemy", "MeteorAncestors(Clone)");
     }
 
     // The stage starts about 0.55 s after the load; its meteor phases start at 60 s (every 6 s) and 90 s (every 2 s).

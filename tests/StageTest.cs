@@ -18,7 +18,4 @@ public abstract class StageTest : GameTest
     protected static T Get<T>(string path) where T : Component { return Find(path).GetComponent<T>(); }
 
     protected static float X(string path) { return Find(path).transform.position.x; }
-
-    // Which way it faces: 1 right, -1 left.
-    protected static float Facing(string path) { return (Find(path).transform.rotation * Vector3.right).x; }
 }

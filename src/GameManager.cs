@@ -408,10 +408,9 @@ public class GameManager : MonoBehaviour {
   public void GotoSpecial () {
     if (GameContext.buttonLock) return;
 
-    GameContext.buttonLock = true;
-
-    // The lock is set before this check, so with no key the lock stays set.
     if (SaveData.specialKey <= 0) return;
+
+    GameContext.buttonLock = true;
 
     ResultPane.instance.HideZucksAd();
 

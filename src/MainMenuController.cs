@@ -239,7 +239,7 @@ public class MainMenuController : MonoBehaviour
 			return;
 
 		// A saved round above 1 means a continue is possible, so the dialog is shown instead of
-		// starting at once. At round 1 the game starts directly, without taking the button lock.
+		// starting at once. At round 1 the game starts directly.
 		if (SaveData.currentNormalRound > 1) {
 			// ネクストラウンドから再開する場合はダイアログを表示する
 
@@ -257,6 +257,7 @@ public class MainMenuController : MonoBehaviour
 			return;
 		}
 
+		GameContext.buttonLock = true;
 		StartNoraml(false);
 	}
 

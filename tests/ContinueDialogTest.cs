@@ -1,6 +1,7 @@
 using Xunit;
 
-// Nothing in the game calls ContinueDialog.Show; it is reached as an animation event would reach it.
+// Nothing in the game calls ContinueDialog.Show; it is reached as an animation event would reach it, first after
+// a death, when the result has freed the button lock that a game's start takes.
 public class ContinueDialogTest : GameTest
 {
     const string Dialog = "Common/Canvas/ContinueDialog";
@@ -10,7 +11,7 @@ public class ContinueDialogTest : GameTest
     {
         SaveData.normalHighScore = 900;
         StartNormalGame();
-        Run("touch Player0(Clone) Item1", "event " + Dialog + " Show");
+        Run("touch Player0(Clone) Item1", "touch Player0(Clone) Mewkies", "wait 4", "event " + Dialog + " Show");
         Assert.True(Active(Dialog));
         Assert.Equal(Text("Common/Canvas/Status/Score"), Text(Dialog + "/Score"));
         Assert.Equal("900", Text(Dialog + "/HighScore"));

@@ -43,6 +43,14 @@ public class GameModeTest : GameTest
     }
 
     [Fact]
+    public void ASecondTapOnNormalAtRoundOneStartsNoSecondGame()
+    {
+        Run("click Canvas/FirstTutorial/CloseButton", "click Canvas/NormalButton", "click Canvas/NormalButton", "wait 4");
+        Assert.Equal(1, SaveData.normalPlayCount);
+        Assert.True(Active("Common/Canvas/GameStartTutorial"));
+    }
+
+    [Fact]
     public void SpecialGameSpendsAKeyAndIsRefusedWithNone()
     {
         Menu(1, 1);

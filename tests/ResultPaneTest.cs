@@ -85,6 +85,16 @@ public class ResultPaneTest : GameTest
     }
 
     [Fact]
+    public void GoSpecialWithNoKeyLeavesTheOtherButtonsWorking()
+    {
+        StartNormalGame();
+        Die();
+        Run("click " + After + "GoSpecialButton", "click " + After + "ForNormal/MenuButton", "wait 1");
+        Assert.Equal(GameMode.Normal, GameContext.mode);
+        Assert.Null(Find("Common"));
+    }
+
+    [Fact]
     public void AContinueAfterAVideoAdStartsWithTheHelpItem()
     {
         SaveData.lastBonusTime = DateTime.Now;

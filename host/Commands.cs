@@ -11,14 +11,16 @@
 //   event PATH M    the animation event M (SendMessage)
 //   focus on|off    the app gains or loses focus
 //   answer yes|no   the choice the next native dialog answers with
+//   ad finished|skipped|failed|none  a video ad is ready and ends so, or none is
 //   show PATH       a Text's text, else whether the object is active, and where it is
 //   load SCENE      load a scene as when it is opened and played alone (a stage: in a debug build)
-//   quit
+//   quit            PlayerPrefs are saved, as Unity does on quit; the end of input is a quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -63,6 +65,7 @@ public static class Commands
                 case "event": Event(string.Join(" ", a, 1, a.Length - 2), a[a.Length - 1]); break;
                 case "focus": EngineHost.SetFocus(a[1] == "on"); Frame(); break;
                 case "answer": DialogManager.nextAnswer = a[1] == "yes"; break;
+                case "ad": Advertisement.ready = Enum.TryParse(a[1], true, out Advertisement.result); break;
                 case "show": Show(Rest(a, 1)); break;
                 case "load":
                     // A stage scene is played alone through DummyCommon, whose stage id counts only in a debug build.
@@ -72,7 +75,7 @@ public static class Commands
                     Application.LoadLevel(a[1]);
                     Frame();
                     break;
-                case "quit": return false;
+                case "quit": PlayerPrefs.Save(); return false;
                 default: Say("unknown command: " + a[0]); break;
             }
         }

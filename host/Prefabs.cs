@@ -9,7 +9,7 @@ static class Prefabs
 {
     public static void Register()
     {
-        Player(0, "Mappy", () => new[] { new PlayerSkill { type = SkillType.ItemScoreBoost, itemIdParam = new[] { ItemID.Radio, ItemID.Television }, scoreRate = 1.25f, addPerLevel = 0.02f } });
+        Player(0, "Collector", () => new[] { new PlayerSkill { type = SkillType.ItemScoreBoost, itemIdParam = new[] { ItemID.Radio, ItemID.Television }, scoreRate = 1.25f, addPerLevel = 0.02f } });
         Player(1, "Jumper", () => new[] { new PlayerSkill { type = SkillType.ButtonJump, countParam = 3, jumpPower = 350, addPerLevel = 0.1f } });
         Player(2, "Swordsman", () => new[] { new PlayerSkill { type = SkillType.VerticalSword, countParam = 3, jumpPower = 350, addPerLevel = 0.1f } });
         Player(3, "Thrower", () => new[] { new PlayerSkill { type = SkillType.Throw, countParam = 5, waitParam = 0.2f, addPerLevel = 0.1f, prefabParam = Shot("Hammer", 8, "Player_Attack", false, true) } });

@@ -10,7 +10,6 @@ static class Program
         var dir = Environment.GetEnvironmentVariable("GAME_SAVE_DIR")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-save");
         Commands.Start(dir);
-        string line;
-        while ((line = Console.ReadLine()) != null && Commands.Run(line)) { }
+        while (Commands.Run(Console.ReadLine() ?? "quit")) { }
     }
 }

@@ -82,6 +82,8 @@ static class RoundStartScene
         var loading = Node(canvas, "Loading");
         var transition = Node(canvas, "Transition").Add<EMTransition>();
         Set(gm, new { transition, loadingView = loading, gameStartTutorial = tutorial, specialTutorial = special, roundText });
+        // Shown by GameManager.InitUI.
+        foreach (var path in new[] { "Combo", "Pause", "PauseButton", "ResultPane" }) canvas.Find(path).gameObject.SetActive(false);
     }
 
     // Gives a UI object its screen position and size.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
 using Xunit;
 
 public class AdsTest : GameTest
@@ -25,23 +24,23 @@ public class AdsTest : GameTest
 
     // A continue with a video ad, offered after three Normal plays when no gift is due: only an ad watched to its
     // end brings the help item (the patrol car) and starts the count of plays anew; any ad continues once closed.
+    // With no ad ready there is no ad continue.
     [Theory]
-    [InlineData(ShowResult.Finished, true, 1)]
-    [InlineData(ShowResult.Skipped, false, 4)]
-    [InlineData(ShowResult.Failed, false, 4)]
-    public void OnlyAVideoAdWatchedToItsEndRewardsTheContinue(ShowResult result, bool helped, int plays)
+    [InlineData("finished", true, 1)]
+    [InlineData("skipped", false, 4)]
+    [InlineData("failed", false, 4)]
+    [InlineData("none", false, 3)]
+    public void OnlyAVideoAdWatchedToItsEndRewardsTheContinue(string ad, bool helped, int plays)
     {
         SaveData.lastBonusTime = System.DateTime.Now;
         SaveData.adTutorialFlag = true;
         SaveData.SaveAll();
         GameContext.adContinueCount = 2;
-        Advertisement.ready = true;
-        Advertisement.result = result;
-        Run("load MainMenu");
+        Run("ad finished", "ad " + ad, "load MainMenu");
         StartNormalGame();
         Run("touch Player0(Clone) Mewkies", "wait 5", "click Common/Canvas/ResultPane/AfterCountUp/ForNormal/AdContinueButton", "wait 4");
         Assert.Equal(plays, GameContext.adContinueCount);
-        Assert.True(GameManager.instance.player.IsAlive);
+        Assert.Equal(ad != "none", GameManager.instance.player.IsAlive);
         Assert.Equal(helped, Find("PatrolCar(Clone)") != null);
     }
 }

@@ -85,6 +85,15 @@ public class ResultPaneTest : GameTest
     }
 
     [Fact]
+    public void ThePaneIsHiddenDuringPlay()
+    {
+        StartNormalGame();
+        Assert.False(Active(Pane + "RankBonus"));
+        Run("click " + After + "GiftButton");
+        Assert.Equal(0, SaveData.coin);
+    }
+
+    [Fact]
     public void GoSpecialWithNoKeyLeavesTheOtherButtonsWorking()
     {
         StartNormalGame();

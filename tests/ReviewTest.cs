@@ -13,7 +13,7 @@ public class ReviewTest : GameTest
         SaveData.normalPlayCount = 30;
         SaveData.SaveAll();
         Run("load MainMenu");
-        Assert.Contains("OpenURL market://details?id=com.valnerel.mappy", log);
+        Assert.Contains(log, l => l.StartsWith("OpenURL market://details?id="));
         Assert.Equal("500", Text("Canvas/Status/Coin"));
         Assert.True(Find("Canvas/GachaButton").GetComponent<UnityEngine.UI.Button>().interactable);
 

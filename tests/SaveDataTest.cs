@@ -23,6 +23,14 @@ public class SaveDataTest : GameTest
     }
 
     [Fact]
+    public void SaveDataAreWrittenOnQuit()
+    {
+        Run("quit");
+        Restart();
+        Assert.Single(log, "Ranking: not signed in");
+    }
+
+    [Fact]
     public void EveryKindOfValueIsReadBackOnANewStartAndAFirstStartHasTheDefaults()
     {
         Assert.Equal(1, SaveData.currentNormalRound);

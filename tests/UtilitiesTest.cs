@@ -7,8 +7,8 @@ public class UtilitiesTest
     [Fact]
     public void Base64EncodesUtf8AndDecodesItBack()
     {
-        Assert.Equal("44Oe44OD44OU44O8", Base64Encoder.Encode("マッピー"));
-        Assert.Equal("マッピー", Base64Encoder.Decode("44Oe44OD44OU44O8"));
+        Assert.Equal("44GT44KT44Gr44Gh44Gv", Base64Encoder.Encode("こんにちは"));
+        Assert.Equal("こんにちは", Base64Encoder.Decode("44GT44KT44Gr44Gh44Gv"));
         Assert.Throws<FormatException>(() => Base64Encoder.Decode("not base64!"));
     }
 

@@ -6,8 +6,8 @@
 //   click PATH      tap the Button (its onClick) if it is active and interactable, or flip the Toggle
 //   key NAME S      hold the KeyCode NAME for S seconds (Escape is the phone's back key)
 //   tap X Y [S]     press the mouse at screen point X Y for one frame (or S seconds), release it (a Button there is clicked)
-//   touch PATH PATH [S]  a contact between two objects (EngineHost.Contact Enter); held S seconds: Stay every
-//                   frame, then Exit
+//   touch PATH PATH [S]  a contact between two objects (EngineHost.Contact Enter) if their layers collide; held
+//                   S seconds: Stay every frame, then Exit
 //   event PATH M    the animation event M (SendMessage)
 //   focus on|off    the app gains or loses focus
 //   answer yes|no   the choice the next native dialog answers with
@@ -157,7 +157,11 @@ public static class Commands
     {
         GameObject ga = Named(a), gb = Named(b);
         if (ga == null || gb == null) return;
-        EngineHost.Contact(ga, gb, ContactPhase.Enter);
+        if (!EngineHost.Contact(ga, gb, ContactPhase.Enter))
+        {
+            Say(a + " and " + b + " don't collide: layers " + LayerMask.LayerToName(ga.layer) + " and " + LayerMask.LayerToName(gb.layer));
+            return;
+        }
         Frame();
         if (seconds <= 0) return;
         float end = Time.realtimeSinceStartup + seconds - 0.0001f;

@@ -133,6 +133,8 @@ public class Player : MonoBehaviour
 			if(b){
 				state = State.Ground;
 			    GameManager.instance.currentStage.ResetTrampolineLife();
+			    groundOnStream = Observable.Timer(TimeSpan.FromSeconds(groundOnInvincibleSec))
+				.Subscribe(_=>{ groundOnStream = null; if(state != State.Miss) SetLayer(Layers.Player); }).AddTo(gameObject);
 			}else if(groundOnStream != null){
 			    spriteRenderer.enabled = true;
                             layerLock = false;

@@ -24,6 +24,24 @@ public class EnemyTest : StageTest
         Assert.False(Get<Player>(P).IsAlive);
     }
 
+    // Stunned, just-respawned and beaten enemies pass through the player; in the air only a forced enemy hits it.
+    [Fact]
+    public void StunnedSafeAndBeatenEnemiesDontHurtAndInTheAirOnlyForcedOnesDo()
+    {
+        Play(1);
+        Run("wait 2", "touch " + P + " Door/Front", "wait 0.15", "touch Door/EnemyHit Mewkies", "touch " + P + " Mewkies",
+            "touch " + P + " PowerDoor/Front", "touch DoorWave(Clone) Pooka", "touch " + P + " Pooka",
+            "touch Mewkies Hell", "wait 5", "touch " + P + " Mewkies");
+        Assert.Equal(Layers.EnemySafety, Find("Mewkies").layer);
+        Assert.True(Get<Player>(P).IsAlive);
+
+        Play(2);
+        Run("wait 2", "key RightArrow 2.8", "touch " + P + " Mewkies");
+        Assert.True(Get<Player>(P).IsAlive);
+        Run("touch " + P + " GhostRed");
+        Assert.False(Get<Player>(P).IsAlive);
+    }
+
     [Fact]
     public void NyamcoWaitsAndHeadsForAFarPlayerFireMewkiesWalksItsRouteFlyingMewkiesDropsNearThePlayer()
     {
@@ -77,7 +95,7 @@ public class EnemyTest : StageTest
         float face = Facing("Fygar"), x = X("Fygar");
         Run("event Fygar Fire", "wait 0.5");
         Assert.InRange((X("FygarFire(Clone)") - x) * face, 1.9, 2.1);
-        Run("touch " + P + " FygarFire(Clone)");
+        Run("wait 1.5", "touch " + P + " FygarFire(Clone)");
         Assert.False(Get<Player>(P).IsAlive);
     }
 

@@ -78,11 +78,12 @@ public abstract class GameTest : IDisposable
         return g != null && g.activeInHierarchy;
     }
 
-    // Closes the first-start tutorial and starts a Normal game up to its first round's play.
+    // Closes the first-start tutorial and starts a Normal game up to its first round's play, past the spawn
+    // invincibility.
     protected void StartNormalGame()
     {
         Run("click Canvas/FirstTutorial/CloseButton", "click Canvas/NormalButton", "wait 4",
-            "click Common/Canvas/GameStartTutorial/NextButton", "click Common/Canvas/GameStartTutorial/GameStart");
+            "click Common/Canvas/GameStartTutorial/NextButton", "click Common/Canvas/GameStartTutorial/GameStart", "wait 2");
     }
 
     // A new start on the same save folder; GameContext is kept as it is.

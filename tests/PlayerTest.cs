@@ -33,6 +33,30 @@ public class PlayerTest : StageTest
         Assert.Equal(x, X(P));
     }
 
+    [Fact]
+    public void SpawnInvincibilityKeepsEnemiesOffUntilItEnds()
+    {
+        Play(1);
+        Run("wait 1", "touch " + P + " Mewkies");
+        Assert.True(Get<Player>(P).IsAlive);
+        Run("wait 1", "touch " + P + " Mewkies");
+        Assert.False(Get<Player>(P).IsAlive);
+    }
+
+    // Off a ledge the player is on Player_Jump; a moment after it lands it is back on Player.
+    [Fact]
+    public void ALandingGivesThePlayerItsLayerBack()
+    {
+        Play(1);
+        Run("wait 2", "key RightArrow 2.8");
+        Assert.Equal(Layers.PlayerJump, Find(P).layer);
+        Run("key RightArrow 1.2");
+        Assert.True(Get<Player>(P).IsGrounded);
+        Assert.Equal(Layers.PlayerJump, Find(P).layer);
+        Run("wait 0.5");
+        Assert.Equal(Layers.Player, Find(P).layer);
+    }
+
     [Theory]
     [InlineData(1, 3, 1f)]
     [InlineData(2, 3, 1f)]

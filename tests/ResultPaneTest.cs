@@ -10,7 +10,7 @@ public class ResultPaneTest : GameTest
 
     void Die()
     {
-        Run("touch Player0(Clone) Mewkies", "wait 4");
+        Run("wait 2", "touch Player0(Clone) Mewkies", "wait 4");
     }
 
     // The player owns a second character at level 199: total level 200, a 10 % bonus.

@@ -50,13 +50,16 @@ namespace UnityEngine
 
         // Trigger messages (OnTriggerEnter2D/Stay2D/Exit2D(Collider2D other)) when either object's Collider2D is a
         // trigger, else OnCollisionEnter2D/Stay2D(Collision2D) (Exit: nothing); sent to both, each with the other.
-        public static void Contact(GameObject a, GameObject b, ContactPhase phase)
+        // False, and nothing sent, when their layers don't collide.
+        public static bool Contact(GameObject a, GameObject b, ContactPhase phase)
         {
+            if (Physics2D.GetIgnoreLayerCollision(a.layer, b.layer)) return false;
             var ca = a.GetComponent<Collider2D>();
             var cb = b.GetComponent<Collider2D>();
             bool trigger = (ca != null && ca.isTrigger) || (cb != null && cb.isTrigger);
             Deliver(a, b, cb, trigger, phase);
             Deliver(b, a, ca, trigger, phase);
+            return true;
         }
 
         static void Deliver(GameObject to, GameObject other, Collider2D otherCollider, bool trigger, ContactPhase phase)

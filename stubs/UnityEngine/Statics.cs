@@ -177,6 +177,18 @@ namespace UnityEngine
 
     public static class Physics2D
     {
+        // The project's layer collision matrix: ProjectSettings/IgnoreLayerCollision.txt beside the program, a pair
+        // of layer names a line that do not collide ("*": every layer); every other pair collides.
+        static string[][] ignored;
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        {
+            ignored ??= Array.ConvertAll(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "IgnoreLayerCollision.txt")),
+                line => line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+            bool Is(string name, int layer) { return name == "*" || LayerMask.NameToLayer(name) == layer; }
+            return Array.Exists(ignored, p => p.Length == 2 && (Is(p[0], layer1) && Is(p[1], layer2) || Is(p[0], layer2) && Is(p[1], layer1)));
+        }
+
         // The first enabled BoxCollider2D on an active object in the mask's layers whose box holds the point.
         public static Collider2D OverlapPoint(Vector2 point, int layerMask)
         {
@@ -197,11 +209,10 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 
-        public static int NameToLayer(string layerName)
-        {
-            names ??= File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "Layers.txt"));
-            return Array.FindIndex(names, n => n.Trim() == layerName);
-        }
+        static string[] Names { get { return names ??= File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "Layers.txt")); } }
+
+        public static int NameToLayer(string layerName) { return Array.FindIndex(Names, n => n.Trim() == layerName); }
+        public static string LayerToName(int layer) { return layer >= 0 && layer < Names.Length ? Names[layer].Trim() : ""; }
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;

@@ -98,6 +98,7 @@ public class Fygar : MonoBehaviour
                     .Subscribe(__ => { enemy.FireStart(); },
                     () =>
                     {
+                        prepareFire = false;
                         // A grounded completion means FireStart already ran and OnFireEnd will
                         // restart the timer.
                         if (!enemy.IsGrounded)

@@ -130,8 +130,8 @@ public class BossFygar : MonoBehaviour
         Observable.Timer(TimeSpan.FromSeconds(waitSec))
             .Subscribe(_ =>
             {
-                // 火を吹くタイマーが継続してるならリキャストに回す
-                if (firing) {
+                // 火を吹くタイマーが継続してるか気絶中ならリキャストに回す
+                if (firing || enemy.IsStun) {
                     StartSpecialMoveTimer();
                 }
                 else {

@@ -85,4 +85,20 @@ public class BossTest : GameTest
             d = left;
         }
     }
+
+    // The blink falls due 1 + 6 s after the boss starts, with no fire before it; a stun then puts it off to the next
+    // interval, not for good.
+    [Fact]
+    public void ABlinkDueWhileTheBossFygarIsStunnedComesLater()
+    {
+        Run("load Stage6");
+        while (!log.Contains("Enemy Init()")) Run("wait 0.1");
+        var boss = Find("BossFygar").GetComponent<BossFygar>();
+        boss.specialMoveIntervalSecMin = boss.specialMoveIntervalSecMax = 6;
+        boss.fireIntervalSecMin = boss.fireIntervalSecMax = 60;
+        Run("wait 6.5", "touch Player0(Clone) PowerDoor/Back", "touch DoorWave(Clone) BossFygar", "wait 1");
+        Assert.DoesNotContain("目移動 Start", log);
+        Run("wait 6");
+        Assert.Contains("目移動 Start", log);
+    }
 }

@@ -11,13 +11,14 @@ public class BarrelExplode : MonoBehaviour
 {
 
 	/// <summary>
-	/// Runs once per instance, so the sound and subscription happen only on the first activation of
-	/// a pooled object.
+	/// Runs once per instance, so the subscriptions happen only on the first activation of a pooled
+	/// object; the sound plays again on each later activation.
 	/// </summary>
 	void Start ()
 	{
 		Debug.Log("爆発エフェクト");
 		SoundManager.PlaySe(Sound.SE_Explode, false);
+		this.gameObject.OnEnableAsObservable().Subscribe(_ => SoundManager.PlaySe(Sound.SE_Explode, false));
 
 		// 敵に接触
 		this

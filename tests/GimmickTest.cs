@@ -126,4 +126,22 @@ public class GimmickTest : GameTest
         Assert.Null(Find("Barrel"));
         Assert.NotNull(Find("BarrelExplode(Clone)"));
     }
+
+    // The explosions come from a ring of five: the sixth, in round 3 (which opens with a round text), reuses
+    // the first and sounds again.
+    [Fact]
+    public void AReusedExplosionSoundsAgain()
+    {
+        Run("load Stage2", "wait 3");
+        for (int round = 1; round <= 3; round++)
+        {
+            if (round == 3) Run("click Common/Canvas/RoundText/CloseButton");
+            Run("touch Player0(Clone) Balloon/Body", "wait 0.5", "touch HungBarrel GhostBlue", "touch Player0(Clone) Barrel", "wait 5.2");
+            Assert.Null(Find("Barrel"));
+            Assert.True(SoundTest.Playing("se"));
+            foreach (var item in new[] { "Item1", "Item2", "Item3", "Item4" }) Run("touch Player0(Clone) " + item);
+            Run("wait 4");
+        }
+        Assert.Equal("4", Text("Common/Canvas/Status/Round"));
+    }
 }

@@ -6,7 +6,7 @@ public class SoundTest : GameTest
 {
     static readonly string[] players = { "bgm", "jingle", "se" };
 
-    static bool Playing(string player)
+    internal static bool Playing(string player)
     {
         var f = typeof(SoundManager).GetField(player, BindingFlags.NonPublic | BindingFlags.Static);
         return ((AudioSource)f.GetValue(null)).isPlaying;

@@ -56,6 +56,7 @@ public class BossAncestors : MonoBehaviour
             .Where(x => x.Count == 2)
             .Select(x => (x[0] - x[1]).magnitude)
             .Where(x => x < 0.1f)
+            .Where(_ => !jumping)
             .Subscribe(x => enemy.TurnAround())
             .AddTo(gameObject);
 

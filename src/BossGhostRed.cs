@@ -78,6 +78,7 @@ public class BossGhostRed : MonoBehaviour
 		// 検知: 動いていない
 		.Select(x => (x[0] - x[1]).magnitude)
 		.Where(x => x < 0.1f)
+		.Where(_ => !jumping)
 
 		// 反転
 		.Subscribe(x => 

@@ -178,8 +178,8 @@ public class Player : MonoBehaviour
 
 	// アニメ再生は最後の状態で行えばいいはずなので、Animatorを持つ最後の方で行う
 	void LateUpdate() {
-                // Clearing here makes the next frame's first IsGrounded read test the ground
-                // probes again.
+                // Cleared here for the reads below after the move, and again at the end so the next
+                // frame's first IsGrounded read tests the ground probes again.
                 checkedGroundInFrame = false;
                 // Forced running moves the player even without input, but only while canMove is
                 // true, so a stun or death also stops it.
@@ -209,7 +209,7 @@ public class Player : MonoBehaviour
 			anim.Play("Jump");
 		    }
                 }
-
+                checkedGroundInFrame = false;
 	}
 
 	public void SetLevel(int level) {

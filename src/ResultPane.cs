@@ -216,7 +216,7 @@ public class ResultPane : MonoBehaviour
             }
         });
         // フレームレートに影響を受けないリアルタイムカウント処理
-        // ３秒以内にカウントアップ終了
+        // ５秒以内にカウントアップ終了
         int intervalMsec = 50;
         int quickEndCount = 11;
         int rapidCountMax = 5000;
@@ -229,9 +229,7 @@ public class ResultPane : MonoBehaviour
         // then ends on the completion that follows the clamp and the final text assignment.
         long add = (long)System.Math.Floor(totalDiffScore / (rapidCount / intervalMsec));
         Debug.Log("カウントアップ " + countUp + " to " + finalScore + ", " + totalDiffScore + " を " + rapidCount + " ミリ秒かけて " + add + " ずつ足し込む");
-        // intervalMsec / 1000 is integer division and evaluates to 0, so a step is emitted on
-        // every frame after the first, not every 50 ms.
-        CreateRealTimeInterval(intervalMsec / 1000)
+        CreateRealTimeInterval(intervalMsec / 1000f)
             .Select(_ => add)
             .TakeUntil(countUp.AsObservable().Where(x => x >= finalScore))
             .TakeUntil(this.UpdateAsObservable().Where(_ => Input.GetMouseButtonDown(0)))

@@ -158,7 +158,7 @@ public class ResultPaneTest : GameTest
         GameContext.score = score;
         GameContext.round = round;
         ResultPane.instance.Init();
-        Run("wait 3");
+        Run("wait 6");
         Assert.Equal(bonus.ToString(), Text(Pane + "BonusScore"));
         Assert.Equal((score + bonus).ToString(), Text(Pane + "FinalScore"));
         Assert.Equal("RANK " + rank + " BONUS", Text(Pane + "RankBonus"));

@@ -97,12 +97,19 @@ public class PlayerTest : StageTest
         Run("wait 0.6");
         for (int i = 0; i < charges; i++)
         {
-            Run("touch " + P + " " + enemy);
+            Touch(enemy);
             Assert.True(Get<Player>(P).IsAlive);
             Assert.Equal(Layers.PlayerInvincible, Find(P).layer);
             Run("wait 2.1");
         }
-        Run("touch " + P + " " + enemy);
+        Touch(enemy);
         Assert.False(Get<Player>(P).IsAlive);
+    }
+
+    // An enemy in the safety time after a blink move (Fygar's come at random) cannot touch the player: wait it out.
+    void Touch(string enemy)
+    {
+        while (Physics2D.GetIgnoreLayerCollision(Layers.Player, Find(enemy).layer)) Run("wait 0.1");
+        Run("touch " + P + " " + enemy);
     }
 }

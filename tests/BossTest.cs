@@ -92,7 +92,7 @@ public class BossTest : GameTest
     public void ABlinkDueWhileTheBossFygarIsStunnedComesLater()
     {
         Run("load Stage6");
-        while (!log.Contains("Enemy Init()")) Run("wait 0.1");
+        for (int i = 0; i < 50 && !log.Contains("Enemy Init()"); i++) Run("wait 0.1");
         var boss = Find("BossFygar").GetComponent<BossFygar>();
         boss.specialMoveIntervalSecMin = boss.specialMoveIntervalSecMax = 6;
         boss.fireIntervalSecMin = boss.fireIntervalSecMax = 60;

@@ -109,7 +109,7 @@ public class PlayerTest : StageTest
     // An enemy in the safety time after a blink move (Fygar's come at random) cannot touch the player: wait it out.
     void Touch(string enemy)
     {
-        while (Physics2D.GetIgnoreLayerCollision(Layers.Player, Find(enemy).layer)) Run("wait 0.1");
+        for (int i = 0; i < 50 && Physics2D.GetIgnoreLayerCollision(Layers.Player, Find(enemy).layer); i++) Run("wait 0.1");
         Run("touch " + P + " " + enemy);
     }
 }

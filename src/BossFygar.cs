@@ -112,12 +112,12 @@ public class BossFygar : MonoBehaviour
         {
             firing = false;
             // Fire is rescheduled only after the breath ends, never while still firing.
-            StartFireTiemr();
+            StartFireTimer();
         };
 
         // 目移動のタイマーを起動開始
         StartSpecialMoveTimer();
-        StartFireTiemr();
+        StartFireTimer();
     }
 
     /// <summary>
@@ -144,7 +144,7 @@ public class BossFygar : MonoBehaviour
     /// <summary>
     /// 一定秒数が経過すると炎を吐く
     /// </summary>
-    void StartFireTiemr()
+    void StartFireTimer()
     {
         var waitSec = UnityEngine.Random.Range(fireIntervalSecMin, fireIntervalSecMax);
 

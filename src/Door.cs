@@ -176,40 +176,40 @@ public class Door : MonoBehaviour
 
 		//ドアウェーブの出力
 		var doorWave = Resources.Load("Prefabs/Gimmick/DoorWave");
-		GameObject answer;
+		GameObject wave;
 
 		switch (type)
 		{
 			// Power sends one wave forward; SuperPower adds two more rotated plus and minus 45
 			// degrees.
 			case Door.Type.Power:
-				answer = ObjectPool.GetRingBufferedObject("DoorWave");
-				answer.transform.position = transform.position;
-				answer.transform.rotation = transform.rotation;
-				answer.GetComponent<DoorWave>().Init();
-				answer.SetActive(true);
+				wave = ObjectPool.GetRingBufferedObject("DoorWave");
+				wave.transform.position = transform.position;
+				wave.transform.rotation = transform.rotation;
+				wave.GetComponent<DoorWave>().Init();
+				wave.SetActive(true);
 			break;
 
 			case Door.Type.SuperPower:
-				answer = ObjectPool.GetRingBufferedObject("DoorWave");
-				answer.transform.position = transform.position;
-				answer.transform.rotation = transform.rotation;
-				answer.GetComponent<DoorWave>().Init();
-				answer.SetActive(true);
+				wave = ObjectPool.GetRingBufferedObject("DoorWave");
+				wave.transform.position = transform.position;
+				wave.transform.rotation = transform.rotation;
+				wave.GetComponent<DoorWave>().Init();
+				wave.SetActive(true);
 
 				var rot =  Quaternion.AngleAxis(45, Vector3.forward) * transform.rotation;
-				answer = ObjectPool.GetRingBufferedObject("DoorWave");
-				answer.transform.position = transform.position;
-				answer.transform.rotation = rot;
-				answer.GetComponent<DoorWave>().Init();
-				answer.SetActive(true);
+				wave = ObjectPool.GetRingBufferedObject("DoorWave");
+				wave.transform.position = transform.position;
+				wave.transform.rotation = rot;
+				wave.GetComponent<DoorWave>().Init();
+				wave.SetActive(true);
 
 				rot = Quaternion.AngleAxis(-45, Vector3.forward) * transform.rotation;
-				answer = ObjectPool.GetRingBufferedObject("DoorWave");
-				answer.transform.position = transform.position;
-				answer.transform.rotation = rot;
-				answer.GetComponent<DoorWave>().Init();
-				answer.SetActive(true);
+				wave = ObjectPool.GetRingBufferedObject("DoorWave");
+				wave.transform.position = transform.position;
+				wave.transform.rotation = rot;
+				wave.GetComponent<DoorWave>().Init();
+				wave.SetActive(true);
 
 				break;
 		}

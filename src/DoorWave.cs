@@ -15,19 +15,19 @@ public class DoorWave : MonoBehaviour
 
 	// 前のInitのストリームが生きてたら破棄
 	//(地獄から爆発で生き返ることで、複数回Initされて前のストリームが停止しない場合があるため)
-	IDisposable stream1, stream2;
+	IDisposable moveStream, hitStream;
 
 	public void Init(){
 
 		// Re-Init on a pooled wave first releases carried enemies and stops old subscriptions so
 		// movement and hits don't double up.
-		if(stream1 != null){
+		if(moveStream != null){
 			DisposeEnemy();
-			stream1.Dispose();
+			moveStream.Dispose();
 		}
 
-		if(stream2 != null){
-			stream2.Dispose();
+		if(hitStream != null){
+			hitStream.Dispose();
 		}
 
 		//地獄に接触で消滅
@@ -36,7 +36,7 @@ public class DoorWave : MonoBehaviour
 		.Where(col => (col.gameObject.layer == Layers.Hell))
 		.Take(1);
 
-		stream1 =
+		moveStream =
 		this
 		.UpdateAsObservable()
 		//地獄に接触
@@ -56,15 +56,15 @@ public class DoorWave : MonoBehaviour
 				// before deactivating for reuse.
 				DisposeEnemy();
 
-				stream1 = null;
-				stream2.Dispose();
-				stream2 = null;
+				moveStream = null;
+				hitStream.Dispose();
+				hitStream = null;
 				
 				gameObject.SetActive(false);
 			});
 
 
-		stream2 = 
+		hitStream = 
 		this
 		.OnTriggerEnter2DAsObservable()
 		.Where(col => (col.gameObject.tag == "Enemy"))

@@ -24,7 +24,7 @@ public class Nyamco : MonoBehaviour {
 	void Start () {
 		// Seconds between flips of patternChange after the start wait; while it is true, Toward
 		// always heads for the target.
-		int telWaitSec = 5;
+		int patternChangeIntervalSec = 5;
 		var stop = true;
 
 		Observable.Timer(System.TimeSpan.FromSeconds(startWaitSec))
@@ -62,7 +62,7 @@ public class Nyamco : MonoBehaviour {
 			.Subscribe(x => enemy.TurnAround())
 			.AddTo(gameObject);
 
-		Observable.Timer(System.TimeSpan.FromSeconds(startWaitSec), System.TimeSpan.FromSeconds(telWaitSec))
+		Observable.Timer(System.TimeSpan.FromSeconds(startWaitSec), System.TimeSpan.FromSeconds(patternChangeIntervalSec))
 			.Subscribe(_ => patternChange = !patternChange)
 			.AddTo(gameObject);
 	}

@@ -147,15 +147,15 @@ public class PauseController : MonoBehaviour
 		// Counts down from 4: floors 3, 2, 1 show sprites 1, 2, 3, and reaching 0 completes the
 		// stream and resumes.
 		float time = 4;
-		var sharedPauseDeltaTimeObservable = pauseDeltaTimeObservable
+		var countdownObservable = pauseDeltaTimeObservable
 			.Do (x => time -= x)
 			.Select (x=>Mathf.FloorToInt(time))
 			.DistinctUntilChanged()
 			.Publish().RefCount();
 
 		// Both subscriptions below share one run of the chain, so time falls once per frame.
-		unPauseStream = sharedPauseDeltaTimeObservable
-			.TakeUntil(sharedPauseDeltaTimeObservable.Where(x=>x==0))
+		unPauseStream = countdownObservable
+			.TakeUntil(countdownObservable.Where(x=>x==0))
 			.Subscribe (x => {
 				if(x>0)img.sprite = sprites [4 - x];
 			},()=>{
@@ -174,11 +174,11 @@ public class PauseController : MonoBehaviour
 		unPauseStream = null;
 	}
 
-	void OnApplicationFocus (bool pause)
+	void OnApplicationFocus (bool hasFocus)
 	{
 		// Losing focus while running pauses; regaining focus during a countdown restarts it unless
 		// resume is locked.
-		if (!DebugContext.dontSuspendPause && !GameManager.instance.isPaused && !pause) {
+		if (!DebugContext.dontSuspendPause && !GameManager.instance.isPaused && !hasFocus) {
 			Pause (false);
 		} else if (unPauseStream != null && !unpauseLock) {
 			unPauseStream.Dispose ();

@@ -69,7 +69,7 @@ public class Player : MonoBehaviour
 	private Animator anim;
 	private Rigidbody2D rigidbody2d;
         private SpriteRenderer spriteRenderer;
-	private IDisposable invisibleStream;
+	private IDisposable invincibleStream;
         private IDisposable groundOnStream;
 	private GameObject attackObject;
         private bool walkInThisFrame; // 移動入力があったか
@@ -286,9 +286,9 @@ public class Player : MonoBehaviour
 
 	public void OnStageClear() {
                 gameObject.SetActive(false);
-		if(invisibleStream != null){
-			invisibleStream.Dispose();
-			invisibleStream = null;
+		if(invincibleStream != null){
+			invincibleStream.Dispose();
+			invincibleStream = null;
 		}
 	}
 
@@ -299,12 +299,12 @@ public class Player : MonoBehaviour
 		SetLayer(Layers.PlayerInvincible, true);
 		Debug.Log("無敵時間 Begin sec:"+time);
 		// A new period replaces the running one instead of stacking, so the newest duration wins.
-		if(invisibleStream != null){
-			invisibleStream.Dispose();
+		if(invincibleStream != null){
+			invincibleStream.Dispose();
 		}
                 // The sprite toggles every 50 ms, so a 2 s period gives about 40 toggles; the
                 // completion handler always ends with the sprite visible.
-                invisibleStream = Observable.Interval(TimeSpan.FromMilliseconds(50))
+                invincibleStream = Observable.Interval(TimeSpan.FromMilliseconds(50))
 		    .TakeUntil(Observable.Timer(TimeSpan.FromSeconds(time)))
 			.Subscribe(_=>{ spriteRenderer.enabled = !spriteRenderer.enabled; },
 			()=>{
@@ -315,7 +315,7 @@ public class Player : MonoBehaviour
 			if(state != State.Miss){
 			    SetLayer(IsGrounded?Layers.Player: Layers.PlayerJump);
 			}
-			invisibleStream = null;
+			invincibleStream = null;
 			}).AddTo(gameObject);
 	}
 
@@ -361,9 +361,9 @@ public class Player : MonoBehaviour
 			// This is set directly because SetLayer would be ignored while layerLock is held.
 			gameObject.layer = Layers.Dead;
 			anim.Play("Miss");
-			if(invisibleStream != null){
-				invisibleStream.Dispose();
-				invisibleStream = null;
+			if(invincibleStream != null){
+				invincibleStream.Dispose();
+				invincibleStream = null;
 			}
 			spriteRenderer.enabled = true;
 			GameManager.instance.OnPlayerDead();

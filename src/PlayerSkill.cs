@@ -39,25 +39,25 @@ public class PlayerSkill
     public Sprite GetTypeSprite ()
     {
         // Types not listed, such as SpeedUp and SlowFall, fall back to icon 5.
-        var num = 5;
+        var iconNumber = 5;
         switch (type) {
         case SkillType.ItemScoreBoost:
         case SkillType.EnemyScoreBoost:
-            num = 1;
+            iconNumber = 1;
             break;
         case SkillType.VerticalSword:
         case SkillType.Throw:
-            num = 2;
+            iconNumber = 2;
             break;
         case SkillType.ButtonJump:
-            num = 3;
+            iconNumber = 3;
             break;
         case SkillType.Armor:
         case SkillType.SpawnInvincible:
-            num = 4;
+            iconNumber = 4;
             break;
         }
-        return Resources.Load<Sprite> ("Sprite/Skill/UI_CharaChange_SkillIcon0" + num);
+        return Resources.Load<Sprite> ("Sprite/Skill/UI_CharaChange_SkillIcon0" + iconNumber);
     }
 
     public string GetEffectStr ()

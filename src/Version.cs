@@ -44,13 +44,13 @@ public class Version
 		AndroidJavaObject objActivity = clsUnity.GetStatic<AndroidJavaObject>( "currentActivity" );
 		// The package manager and package name both come from the application context of the
 		// current Unity activity.
-		AndroidJavaObject objPackageManager = objActivity.Call<AndroidJavaObject>( "getApplicationContext" );
-		AndroidJavaObject objPackageMgr = objPackageManager.Call<AndroidJavaObject>( "getPackageManager" );
+		AndroidJavaObject objContext = objActivity.Call<AndroidJavaObject>( "getApplicationContext" );
+		AndroidJavaObject objPackageManager = objContext.Call<AndroidJavaObject>( "getPackageManager" );
 		// Looks up this app's own package. The GET_ACTIVITIES flag is read from PackageManager
 		// rather than written as a number.
-		AndroidJavaObject objPackageInfo = objPackageMgr.Call<AndroidJavaObject>( 
-			"getPackageInfo", objPackageManager.Call<string>( "getPackageName" ), 
-			objPackageMgr.GetStatic<int>( "GET_ACTIVITIES" ) );
+		AndroidJavaObject objPackageInfo = objPackageManager.Call<AndroidJavaObject>( 
+			"getPackageInfo", objContext.Call<string>( "getPackageName" ), 
+			objPackageManager.GetStatic<int>( "GET_ACTIVITIES" ) );
 
 		return objPackageInfo;
 	}

@@ -18,11 +18,10 @@ public class DummyCommon : MonoBehaviour
         DebugContext.stageId = int.Parse(Application.loadedLevelName.Replace("Stage", string.Empty));
         var originStage = GameObject.FindWithTag("Stage");
         if (originStage) {
-            GameObject gameObject = originStage.gameObject;
-            gameObject.name = gameObject.name + "_Original";
+            originStage.name = originStage.name + "_Original";
             // The stage already in the scene is renamed and deactivated so it is not confused with
             // the one RoundStart brings in.
-            originStage.gameObject.SetActive(false);
+            originStage.SetActive(false);
         }
         Application.LoadLevelAdditive("RoundStart");
 

@@ -79,11 +79,11 @@ public class Player : MonoBehaviour
 	private IDisposable patrolCarTime;
 
 	public static Sprite GetIconSprite(int id) {
-		return (Sprite)Resources.Load<Sprite>("Sprite/Player/pc_icon_" + id);
+		return Resources.Load<Sprite>("Sprite/Player/pc_icon_" + id);
 	}
 
 	public static Sprite GetHiddenSprite(int id) {
-		return (Sprite)Resources.Load<Sprite>("Sprite/Player/pc_hide_" + id);
+		return Resources.Load<Sprite>("Sprite/Player/pc_hide_" + id);
 	}
 
 	public int level { get; private set; }
@@ -386,7 +386,7 @@ public class Player : MonoBehaviour
                 canMove = false;
                 // The delayed unlock is skipped if the player has died in the meantime, so death
                 // keeps the player frozen.
-                this.DelayCall(time, new Action(()=>{if(state != State.Miss) canMove = true; }));
+                this.DelayCall(time, ()=>{if(state != State.Miss) canMove = true; });
         }
 
 	private float GetMoveSpeed() {
@@ -456,7 +456,7 @@ public class Player : MonoBehaviour
 
 	private void VerticalSword() {
                 rigidbody2d.AddForce(Vector2.up * extraActionSkill.jumpPower);
-		Action start = new Action(()=>{
+		Action start = ()=>{
 			Debug.Log("垂直斬り中 Start");
 			anim.Play("ExtraAction");
 			nowExtraAction = true;
@@ -469,7 +469,7 @@ public class Player : MonoBehaviour
 					nowExtraAction = false;
 					attackObject.SetActive(false);
 					});
-			});
+			};
 		// 着地相手から離されないように、着地以降に垂直飛びが契機を待つように
 		this.UpdateAsObservable()
 			.SkipUntil(this.UpdateAsObservable()

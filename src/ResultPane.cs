@@ -13,13 +13,13 @@ public class ResultPane : MonoBehaviour
 {
     public static ResultPane instance;
 
-    [TooltipAttribute("ノーマルモードのスコアランク設定")]
+    [Tooltip("ノーマルモードのスコアランク設定")]
     public ScoreRankSetting normalScoreRank;
-    [TooltipAttribute("スペシャルモードのスコアランク設定")]
+    [Tooltip("スペシャルモードのスコアランク設定")]
     public ScoreRankSetting specialScoreRank;
-    [TooltipAttribute("チャレンジモードのスコアランク設定")]
+    [Tooltip("チャレンジモードのスコアランク設定")]
     public ScoreRankSetting challengeScoreRank;
-    [TooltipAttribute("喫茶876モードのスコアランク設定")]
+    [Tooltip("喫茶876モードのスコアランク設定")]
     public ScoreRankSetting event1ScoreRank;
 
     private Transform highScoreDialog;

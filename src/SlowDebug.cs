@@ -13,13 +13,13 @@ public class SlowDebug : MonoBehaviour
     void Start () 
     {
         Toggle debugOn = this.transform.Find( "Toggle" ).
-            GetComponent<Toggle>() as Toggle;
+            GetComponent<Toggle>();
         Button up = this.transform.Find( "Up" ).
-            GetComponent<Button>() as Button;
+            GetComponent<Button>();
         Button down = this.transform.Find( "Down" ).
-            GetComponent<Button>() as Button;
+            GetComponent<Button>();
         Text rate = this.transform.Find( "Rate" ).
-            GetComponent<Text>() as Text;
+            GetComponent<Text>();
 
         up.onClick.AddListener(() =>
         {

@@ -123,7 +123,7 @@ public class BossGhostRed : MonoBehaviour
 			Observable.Timer(TimeSpan.FromSeconds(2 + waitSec * 1))
 			.Subscribe(__ => 
 			{
-				CreateChild(10 * -1);
+				CreateChild(-10);
 			})
 			.AddTo(gameObject);
 			
@@ -137,7 +137,7 @@ public class BossGhostRed : MonoBehaviour
 			Observable.Timer(TimeSpan.FromSeconds(2 + waitSec * 3))
 			.Subscribe(__ => 
 			{
-				CreateChild(10 * -1);
+				CreateChild(-10);
 			})
 			.AddTo(gameObject);
 			

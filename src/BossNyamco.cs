@@ -156,7 +156,7 @@ public class BossNyamco : MonoBehaviour
 
 		var rigidbody = child.GetComponent<Rigidbody2D>();
 
-		var rotation = Quaternion.AngleAxis(throwAngle, new Vector3(0, 0, 1));
+		var rotation = Quaternion.AngleAxis(throwAngle, Vector3.forward);
 		// throwAngle is relative to the facing: the boss rotation is applied on top, so it mirrors
 		// when the boss turns around.
 		var direction = transform.rotation * rotation * Vector3.right;

@@ -254,7 +254,7 @@ public class Enemy : MonoBehaviour
 		Debug.Log(gameObject.name + " TurnAround()");
 
 		// A half-turn about Y mirrors the facing, so MoveForward's local +X reverses.
-		var rotation = Quaternion.AngleAxis(180, new Vector3(0, 1, 0));
+		var rotation = Quaternion.AngleAxis(180, Vector3.up);
 		var newRotation = rotation * transform.localRotation;
 		transform.localRotation = newRotation;
 	}

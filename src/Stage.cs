@@ -212,7 +212,7 @@ public class Stage : MonoBehaviour {
           // The warning callback can fire after a clear, so the meteor is dropped then.
           if (isCleared) return;
           // 降る方に進行方向を合わせる
-          var rot = Quaternion.AngleAxis(isLeft ? 0 : 180, new Vector3(0, 1, 0));
+          var rot = Quaternion.AngleAxis(isLeft ? 0 : 180, Vector3.up);
           var m = ObjectPool.GetBufferedObject("Meteor");
           // No meteor is dropped when the pool has none free.
           if (m == null) return;
